@@ -220,7 +220,7 @@ namespace Com.NorvoNix
         public void AdSuccess()
         {
             MGameManager.singleton.Lives = 10;
-            PlayerPrefs.SetInt("lives", 10);
+            PlayerPrefs.SetInt("Lives", 10);
             MGameManager.singleton.lives.GetComponent<Text>().text = 10.ToString();
             Camera.main.GetComponent<CameraMove>().Restart();
             PlayerS.pc.transform.position = PlayerS.pc.lastPos;
@@ -228,13 +228,13 @@ namespace Com.NorvoNix
         public void AdSuccessOG()
         {
             MGameManager.singleton.Lives = 10;
-            PlayerPrefs.SetInt("lives", 10);
+            PlayerPrefs.SetInt("Lives", 10);
             MGameManager.singleton.lives.GetComponent<Text>().text = 10.ToString();
         }
         public void AdSuccessReplay()
         {
             MGameManager.singleton.Lives = 10;
-            PlayerPrefs.SetInt("lives", 10);
+            PlayerPrefs.SetInt("Lives", 10);
             MGameManager.singleton.lives.GetComponent<Text>().text = 10.ToString();
             Camera.main.GetComponent<CameraMove>().Restart();
         }

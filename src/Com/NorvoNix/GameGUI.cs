@@ -61,7 +61,7 @@ namespace Com.NorvoNix
 
         public void Back()
         {
-
+            levelSelection.SetActive(false);
         }
         /// <summary>
         /// Every world list below follows one rule. The saved key is the level's global index,

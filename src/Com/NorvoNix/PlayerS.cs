@@ -64,13 +64,13 @@ namespace Com.NorvoNix
                 finish = false;
                 MCam.GetComponent<CameraMove>().CamT2.GetComponent<InsLvl>().StartLvl = false;
                 // Writes 0 under the next level's number, e.g. key "4" after level 3. Finishing
-                // levelInWorld 24 also writes "w" plus currStage.
+                // levelInWorld 24 also opens the next world, "w" plus currStage + 1.
                 PlayerPrefs.SetInt((MCam.GetComponent<CameraMove>().CamT2.GetComponent<InsLvl>().currLevel + 1).ToString(), 0);
                 LevelCompleted.SetActive(true);
                 if (MCam.GetComponent<CameraMove>().CamT2.GetComponent<InsLvl>().levelInWorld == 24)
                 {
                     int a = MCam.GetComponent<CameraMove>().CamT2.GetComponent<InsLvl>().currStage;
-                    PlayerPrefs.SetInt("w" + a, 0);
+                    PlayerPrefs.SetInt("w" + (a + 1), 0);
                 }
                 gameStart = false;
             }
@@ -391,7 +391,7 @@ namespace Com.NorvoNix
             StopTut();
             // Unlike Back, this also refills lives to 10.
             MGameManager.singleton.Lives = 10;
-            PlayerPrefs.SetInt("lives", 10);
+            PlayerPrefs.SetInt("Lives", 10);
             MGameManager.singleton.lives.GetComponent<Text>().text = 10.ToString();
         }
 
