@@ -160,6 +160,7 @@ namespace UnityEngine
                 Stop();
                 return;
             }
+            // Anything else, yield null among it, waits for the next frame.
             resumeAt = Time.time + (routine.Current is WaitForSeconds wait ? wait.seconds : 1e-3f);
         }
 
