@@ -177,7 +177,7 @@ public class Scene
                 Engine.Run(float.Parse(words[1], CultureInfo.InvariantCulture));
                 return;
             case "pause":
-                foreach (GameObject go in Engine.Objects.ToArray()) go.SendMessage("OnApplicationPause", true);
+                foreach (GameObject go in Objects.Values) go.SendMessage("OnApplicationPause", true);
                 return;
             case "enter":
             case "stay":

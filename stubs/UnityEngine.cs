@@ -191,8 +191,6 @@ namespace UnityEngine
         internal static bool started;
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
-        public static IReadOnlyList<GameObject> Objects => objects;
-
         /// <summary>Runs frames for the given game time.</summary>
         public static void Run(float seconds)
         {
