@@ -56,6 +56,7 @@ public class GameTests
         Do("wait 0.2");
         Assert.False(Shown("Loading"));
         Assert.Equal("10", Text("Lives"));
+        Assert.Equal(10, PlayerPrefs.GetInt("Lives"));
 
         PlayerPrefs.SetInt("Lives", 3);
         PlayerPrefs.SetInt("useLives", 0);
@@ -142,18 +143,20 @@ public class GameTests
     public void WorldsOpenOnlyWhenUnlocked()
     {
         PlayerPrefs.SetInt("w1", 0);
-        Do("Managers Play", "World2 SelectWorld 2");
+        PlayerPrefs.SetInt("w2", 0);
+        Do("Managers Play", "World3 SelectWorld 3");
         Assert.True(Shown("WorldMsg"));
         Assert.Equal("Finish previous World first", Text("WorldMsg"));
         Assert.True(Shown("Levels0"));
-        Assert.False(Shown("Levels2"));
+        Assert.False(Shown("Levels3"));
         Do("wait 1.1");
         Assert.False(Shown("WorldMsg"));
 
         Do("World1 SelectWorld 1");
         Assert.True(Shown("Levels1") && Shown("Ts1") && Shown("InGame1"));
         Assert.False(Shown("Levels0") || Shown("Ts0") || Shown("InGame0"));
-        Animator[] animators = s["InGame1"].GetComponentsInChildren<Animator>();
+        Do("World2 SelectWorld 2");
+        Animator[] animators = s["InGame2"].GetComponentsInChildren<Animator>();
         Assert.Equal(25, animators.Length);
         Assert.All(animators, a => Assert.False(a.enabled));
         Do("wait 0.5");
@@ -161,10 +164,10 @@ public class GameTests
         Do("wait 5");
         Assert.All(animators, a => Assert.True(a.enabled));
 
-        LevelInfo open = s["World1"].GetComponent<LevelInfo>(), locked = s["World2"].GetComponent<LevelInfo>();
+        LevelInfo open = s["World1"].GetComponent<LevelInfo>(), locked = s["World3"].GetComponent<LevelInfo>();
         Assert.False(open.locker);
         Assert.True(locked.locker);
-        Assert.Equal(96f / 255f, s["World2"].GetComponent<Image>().color.r);
+        Assert.Equal(96f / 255f, s["World3"].GetComponent<Image>().color.r);
         Assert.Equal(1f, s["World1"].GetComponent<Image>().color.r);
     }
 
@@ -416,6 +419,7 @@ public class GameTests
         Assert.True(Pressable("AdButton"));
         Assert.Equal(5, Game.Lives);
         Assert.Equal(5, PlayerPrefs.GetInt("Lives"));
+        Assert.Equal("5", Text("Lives"));
     }
 
     [Fact]

@@ -140,6 +140,7 @@ namespace Com.NorvoNix
                     s2.text = "Ads Left : " + adsCount;
                     MGameManager.singleton.Lives = 5;
                     PlayerPrefs.SetInt("Lives", MGameManager.singleton.Lives);
+                    MGameManager.singleton.lives.GetComponent<Text>().text = MGameManager.singleton.Lives.ToString();
                 }
             }
         }

@@ -98,7 +98,7 @@ namespace Com.NorvoNix
                 ts[w].SetActive(true);
                 inGameLevels[w].SetActive(true);
                 
-                    if (w != 0 || w != 1)
+                    if (w != 0 && w != 1)
                     {
                         MGameManager.singleton.EmAnimr(w);
                     }

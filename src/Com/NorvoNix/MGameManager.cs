@@ -80,7 +80,7 @@ namespace Com.NorvoNix
 				Lives = PlayerPrefs.GetInt ("Lives");
 			}
 			else{
-				PlayerPrefs.SetInt("Lives", 5);
+				PlayerPrefs.SetInt("Lives", 10);
 				Lives = 10;
 			}
 			// Lives must be set before this so the counter shows the loaded value.
