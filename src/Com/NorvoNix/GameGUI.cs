@@ -473,27 +473,26 @@ namespace Com.NorvoNix
             // values has.
             for (int i = 0; i < levelControl.Worlds.Length; i++)
             {
-                bool t;
+                bool locked;
                 if (PlayerPrefs.HasKey("w" + i))
                 {
-                    int d = PlayerPrefs.GetInt("w" + i);
-                    t = d == 1 ? true : false;
+                    locked = PlayerPrefs.GetInt("w" + i) == 1;
                 }
                 else
                 {
                     // A world that has never been saved starts locked.
                     PlayerPrefs.SetInt("w" + i, 1);
-                    t = true;
+                    locked = true;
                 }
                 // Button.colors is a struct copy. It has to be edited and then assigned back,
                 // which happens after the branch.
-                var cob = levelControl.Worlds[i].GetComponent<Button>().colors;
-                if (t)
+                var colors = levelControl.Worlds[i].GetComponent<Button>().colors;
+                if (locked)
                 {
                     // A locked world shows 0/25 whatever its levels hold. Child 1 is expected to
                     // be the Text label and child 0 the lock overlay.
                     levelControl.Worlds[i].transform.GetChild(1).GetComponent<Text>().text = "0/25";
-                    cob.normalColor = new Color(0.3773585f, 0.3773585f, 0.3773585f, 1.0f);
+                    colors.normalColor = new Color(0.3773585f, 0.3773585f, 0.3773585f, 1.0f);
                     levelControl.Worlds[i].transform.GetChild(0).gameObject.SetActive(true);
                 }
                 else
@@ -501,10 +500,10 @@ namespace Com.NorvoNix
                     // The denominator is fixed at 25 and does not follow the actual size of the
                     // world's level list.
                     levelControl.Worlds[i].transform.GetChild(1).GetComponent<Text>().text = values[i]+"/25";
-                    cob.normalColor = new Color(1, 1, 1, 1.0f);
+                    colors.normalColor = Color.white;
                     levelControl.Worlds[i].transform.GetChild(0).gameObject.SetActive(false);
                 }
-                levelControl.Worlds[i].GetComponent<Button>().colors = cob;
+                levelControl.Worlds[i].GetComponent<Button>().colors = colors;
             }
         }
         #endregion

@@ -15,7 +15,7 @@ namespace Com.NorvoNix
       
         public GameObject worldSelect;
         public Text msg;
-        private Coroutine anim, _animStarter;
+        private Coroutine anim;
         public static LevelControl instance;
 
         void Awake()
@@ -38,14 +38,14 @@ namespace Com.NorvoNix
             // Numbers every child of each ts entry: k is the running index across all worlds, i
             // the position within its world, j the world. With 25 children per world, world 1's
             // third child gets k = 27, i = 2, j = 1. Every child must carry an InsLvl.
-            foreach (GameObject Transform in ts)
+            foreach (GameObject world in ts)
             {
                 int i = 0;
-                foreach (UnityEngine.Transform et in Transform.transform)
+                foreach (Transform level in world.transform)
                 {
-                    et.GetComponent<InsLvl>().levelInWorld = i;
-                    et.GetComponent<InsLvl>().currLevel = k;
-                    et.GetComponent<InsLvl>().currStage = j;
+                    level.GetComponent<InsLvl>().levelInWorld = i;
+                    level.GetComponent<InsLvl>().currLevel = k;
+                    level.GetComponent<InsLvl>().currStage = j;
                     k++;i++;
                 }
                 j++;
@@ -58,7 +58,7 @@ namespace Com.NorvoNix
         public void  World0()
         {
             int i = 0;
-            foreach (GameObject Transform in Worlds)
+            foreach (GameObject world in Worlds)
             {
                 levels[i].SetActive(false); ts[i].SetActive(false);inGameLevels[i].SetActive(false);
                 i++;
@@ -74,21 +74,20 @@ namespace Com.NorvoNix
         public void SelectWorld(int w)
         {
 
-            bool t;
+            bool locked;
             if (PlayerPrefs.HasKey("w" + w))
             {
-                int a = PlayerPrefs.GetInt("w" + w);
-                t = a == 1 ? true : false;
+                locked = PlayerPrefs.GetInt("w" + w) == 1;
             }
             else
             {
                 PlayerPrefs.SetInt("w" + w, 1);
-                t = true;
+                locked = true;
             }
-            if (!t)
+            if (!locked)
             {
                 int i = 0;
-                foreach (GameObject Transform in Worlds)
+                foreach (GameObject world in Worlds)
                 {
                     levels[i].SetActive(false); ts[i].SetActive(false);
                     inGameLevels[i].SetActive(false);
