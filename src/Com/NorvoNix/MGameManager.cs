@@ -162,7 +162,7 @@ namespace Com.NorvoNix
 		}
 
 		private Coroutine _animStarter;
-		public void EmAnimr(int aawq)
+		public void EmAnimr(int world)
         {
 			// Stops any animation sequence still running, so that switching worlds quickly does
 			// not leave two sequences enabling animators at once.
@@ -172,13 +172,13 @@ namespace Com.NorvoNix
 				_animStarter = null;
 			}
 
-			_animStarter = StartCoroutine(EmAnim(aawq));
+			_animStarter = StartCoroutine(EmAnim(world));
 		}
 
-		public IEnumerator EmAnim(int aa)
+		public IEnumerator EmAnim(int world)
         {
 			// Disables animators in every world first. Waiting one frame lets that take effect
-			// before world aa's animators are turned back on one at a time, 0.2 s apart.
+			// before the animators of that world are turned back on one at a time, 0.2 s apart.
 			foreach (GameObject level in LevelControl.instance.inGameLevels)
 			{
 				foreach (Animator anim in level.GetComponentsInChildren<Animator>())
@@ -188,9 +188,9 @@ namespace Com.NorvoNix
 			}
 			yield return null;
 
-			foreach (Animator Animator in LevelControl.instance.inGameLevels[aa].GetComponentsInChildren<Animator>())
+			foreach (Animator anim in LevelControl.instance.inGameLevels[world].GetComponentsInChildren<Animator>())
             {
-				Animator.enabled = true;
+				anim.enabled = true;
 				yield return new WaitForSeconds(0.2f);
             }
 		}
