@@ -57,8 +57,8 @@ namespace Com.NorvoNix
             MCam.GetComponent<CameraMove>().S1 = S1;
             MCam.GetComponent<CameraMove>().CamT2 = CamT;
             CanUi.SetActive(false);
-            MCam.transform.position = CamT.transform.position;
-            MCam.GetComponent<CameraMove>().playerg.transform.position = playerT.transform.position;
+            MCam.transform.position = CamT.position;
+            MCam.GetComponent<CameraMove>().playerg.transform.position = playerT.position;
             MCam.GetComponent<CameraMove>().Rere();
             SoundMgr.instance.Play(1);
         }

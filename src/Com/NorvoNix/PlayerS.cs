@@ -36,7 +36,6 @@ namespace Com.NorvoNix
         public float MaxTime;
         public static PlayerS pc;
         public string steps;
-        private float standTime = 0;
         public Coroutine Tt;
         [HideInInspector] public Vector2 lastPos;
 
@@ -69,8 +68,7 @@ namespace Com.NorvoNix
                 LevelCompleted.SetActive(true);
                 if (MCam.GetComponent<CameraMove>().CamT2.GetComponent<InsLvl>().levelInWorld == 24)
                 {
-                    int a = MCam.GetComponent<CameraMove>().CamT2.GetComponent<InsLvl>().currStage;
-                    PlayerPrefs.SetInt("w" + (a + 1), 0);
+                    PlayerPrefs.SetInt("w" + (MCam.GetComponent<CameraMove>().CamT2.GetComponent<InsLvl>().currStage + 1), 0);
                 }
                 gameStart = false;
             }
@@ -244,8 +242,7 @@ namespace Com.NorvoNix
                 timer -= Time.deltaTime;
                 // e.g. 65.4 seconds left shows "01:05".
                 TimeSpan time = TimeSpan.FromSeconds(timer);
-                string timeResult = string.Format("{0:D2}:{1:D2}", time.Minutes, time.Seconds);
-                Timer.text = timeResult.ToString();
+                Timer.text = string.Format("{0:D2}:{1:D2}", time.Minutes, time.Seconds);
                 if (timer <= 0 && fin == false)
                 {
                     Kill("t");
@@ -331,8 +328,7 @@ namespace Com.NorvoNix
                             conafterend.SetActive(true);
                         }
                         // Expects the first child of timeFinish to hold the Text.
-                        Transform al = timeFinish.transform.GetChild(0);
-                        al.GetComponentInChildren<Text>().text = "Time up !";
+                        timeFinish.transform.GetChild(0).GetComponentInChildren<Text>().text = "Time up !";
                         timeFinish.SetActive(true);
                     }
                     else
@@ -345,8 +341,7 @@ namespace Com.NorvoNix
                         {
                             conafterend.SetActive(true);
                         }
-                        Transform al = timeFinish.transform.GetChild(0);
-                        al.GetComponentInChildren<Text>().text = "You lost !";
+                        timeFinish.transform.GetChild(0).GetComponentInChildren<Text>().text = "You lost !";
                         timeFinish.SetActive(true);
                     }
                 }
@@ -424,9 +419,9 @@ namespace Com.NorvoNix
         {
             StartCoroutine(Msg(s));
         }
-        IEnumerator Msg(string msger)
+        IEnumerator Msg(string message)
         {
-            msg.GetComponent<Text>().text = msger;
+            msg.GetComponent<Text>().text = message;
             msg.GetComponent<Text>().color = Color.red;
             msg.SetActive(true);
             yield return new WaitForSeconds(2f);
