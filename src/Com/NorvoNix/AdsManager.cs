@@ -13,13 +13,12 @@ namespace Com.NorvoNix
         Coroutine ad;
         DateTime currTime;
         DateTime oldTime;
-        TimeSpan t;
         public static AdsManager instance;
         bool wait = false;
         public bool test = false;
         public bool inGame = false;
         public bool contin = false;
-        float t1;
+        float secondsLeft;
         public GameObject loading;
         public Text msg;
         public Text s1;
@@ -102,17 +101,17 @@ namespace Com.NorvoNix
         }
         public void CheckTimer()
         {
-            t1 = 14400; //4hours => 4 * 60 * 60
-            // t1 holds the seconds left: 14400 minus the seconds since "oldTime". For example,
-            // 3600 s elapsed leaves 10800, which shows as 03:00:00.
-            t1 -= Timer();
+            secondsLeft = 14400; //4hours => 4 * 60 * 60
+            // secondsLeft is 14400 minus the seconds since "oldTime". For example, 3600 s elapsed
+            // leaves 10800, which shows as 03:00:00.
+            secondsLeft -= Timer();
         }
         float Timer()
         {
             currTime = DateTime.Now;
             // If "oldTime" is missing or can't be parsed, oldTime stays DateTime.MinValue. The
-            // elapsed time is then enormous, t1 goes negative and the wait ends on the first
-            // Update.
+            // elapsed time is then enormous, secondsLeft goes negative and the wait ends on the
+            // first Update.
             DateTime.TryParse(PlayerPrefs.GetString("oldTime"), out oldTime);
             // Total seconds diference
             return (float)currTime.Subtract(oldTime).TotalSeconds;
@@ -121,16 +120,16 @@ namespace Com.NorvoNix
         {
             if (wait)
             {
-                t1 -= Time.deltaTime;
-                // TimeSpan.Hours wraps at 24, but t1 starts at no more than 14400, so the display
-                // tops out at 04:00:00.
-                TimeSpan t = TimeSpan.FromSeconds(t1);
-                string getText = string.Format("{0:D2}:{1:D2}:{2:D2}", t.Hours, t.Minutes, t.Seconds);
-                s1.text = getText;
-                s2.text = getText;
+                secondsLeft -= Time.deltaTime;
+                // TimeSpan.Hours wraps at 24, but secondsLeft starts at no more than 14400, so the
+                // display tops out at 04:00:00.
+                TimeSpan t = TimeSpan.FromSeconds(secondsLeft);
+                string timeText = string.Format("{0:D2}:{1:D2}:{2:D2}", t.Hours, t.Minutes, t.Seconds);
+                s1.text = timeText;
+                s2.text = timeText;
                 // Once the countdown ends, free videos go back to 9 and lives to 5, and both are
                 // saved so the refill survives a restart.
-                if (t1 <= 0)
+                if (secondsLeft <= 0)
                 {
                     wait = false;
                     adBtn.interactable = true;
